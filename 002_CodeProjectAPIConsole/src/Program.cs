@@ -10,7 +10,7 @@ namespace CodeProjectAPIConsole
         #region class members
         private static readonly string clientId = ConfigurationManager.AppSettings["ClientId"].ToString();
         private static readonly string clientSecret = ConfigurationManager.AppSettings["ClientSecretKey"].ToString();
-        private static readonly string baseUrl = "https://api.codeproject.com/";
+        private static readonly string baseUrl = ConfigurationManager.AppSettings["BaseUrl"].ToString();
         private static string _accessToken;
         #endregion
 

@@ -9,7 +9,7 @@ namespace CodeProjectAPIService
 {
     public class CodeProjectMyArticlesJob : ScheduledJob
     {
-        private const string BaseUrl = "https://api.codeproject.com/";
+        private static readonly string BaseUrl = ConfigurationManager.AppSettings["BaseUrl"];
         private static string _accessToken;
 
         /// <summary>

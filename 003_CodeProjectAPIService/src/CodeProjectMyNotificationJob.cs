@@ -10,7 +10,7 @@ namespace CodeProjectAPIService
 {
     public class CodeProjectMyNotificationJob : ScheduledJob
     {
-        private const string BaseUrl = "https://api.codeproject.com/";
+        private static readonly string BaseUrl = ConfigurationManager.AppSettings["BaseUrl"];
         private static string _accessToken;
 
         /// <summary>
