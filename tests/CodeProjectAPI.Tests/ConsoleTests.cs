@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -13,9 +12,7 @@ namespace CodeProjectAPI.Tests
         {
             var today = DateTime.Today.AddHours(12);
             var day = new DateTime(2012, 7, 2, 12, 0, 0);
-            var output = new StringWriter();
-            TextWriter consoleOut = Console.Out;
-            TextReader consoleIn = Console.In;
+            string printed;
             using (var standIn = new StandIn())
             {
                 standIn.Data["my"]["articles"] = new JArray(StandIn.Item("my article", today));
@@ -25,20 +22,9 @@ namespace CodeProjectAPI.Tests
                 standIn.Data["questions"] = new JArray(StandIn.Item("new question", today));
                 standIn.Data["forums"] = new JObject(new JProperty("1159", new JArray(StandIn.Item("message of the day", day), StandIn.Item("message before", day.AddDays(-1)))));
                 standIn.Start();
-                Console.SetOut(output);
-                Console.SetIn(new StringReader(Environment.NewLine));
-                try
-                {
-                    Assembly.Load("CodeProjectAPIConsole").GetType("CodeProjectAPIConsole.Program")
-                        .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
-                }
-                finally
-                {
-                    Console.SetOut(consoleOut);
-                    Console.SetIn(consoleIn);
-                }
+                printed = StandIn.Printed(() => Assembly.Load("CodeProjectAPIConsole").GetType("CodeProjectAPIConsole.Program")
+                    .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] }));
             }
-            string printed = output.ToString();
             foreach (string line in new[] { "Title: my article", "Authors: Author of my article", "Title: my tip", "Display Name: Test Member", "Total Points: 42", "Subject: New comment",
                                             "Got Token", "Title: new article", "Title: new question", "Title: message of the day" })
                 Assert.Contains(line + Environment.NewLine, printed);

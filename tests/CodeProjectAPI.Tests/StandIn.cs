@@ -51,6 +51,28 @@ namespace CodeProjectAPI.Tests
         }
 
         /// <summary>
+        /// what a run prints, with Enter as its console input
+        /// </summary>
+        public static string Printed(Action run)
+        {
+            var output = new StringWriter();
+            TextWriter consoleOut = Console.Out;
+            TextReader consoleIn = Console.In;
+            Console.SetOut(output);
+            Console.SetIn(new StringReader(Environment.NewLine));
+            try
+            {
+                run();
+            }
+            finally
+            {
+                Console.SetOut(consoleOut);
+                Console.SetIn(consoleIn);
+            }
+            return output.ToString();
+        }
+
+        /// <summary>
         /// an item created and modified at the given time
         /// </summary>
         public static JObject Item(string title, DateTime date, double rating = 0, string tag = "C#")
