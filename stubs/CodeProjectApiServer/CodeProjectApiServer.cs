@@ -66,11 +66,7 @@ namespace CodeProjectApiServer
                     return;
                 }
                 int status = 200;
-                JObject body;
-                lock (_issuedTokens)
-                {
-                    body = Answer(context.Request, ref status);
-                }
+                JObject body = Answer(context.Request, ref status);
                 byte[] bytes = Encoding.UTF8.GetBytes(body.ToString(Formatting.None));
                 context.Response.StatusCode = status;
                 context.Response.ContentType = "application/json";
