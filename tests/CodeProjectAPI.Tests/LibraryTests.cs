@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Linq;
 using System.Threading.Tasks;
 using CodeProjectAPI.Library;
@@ -21,7 +20,7 @@ namespace CodeProjectAPI.Tests
 
         private static async Task<string> ClientToken(string secret)
         {
-            return await new CodeProjectAccessToken(StandIn.BaseUrl, ConfigurationManager.AppSettings["ClientId"], secret).GetAccessToken();
+            return await new CodeProjectAccessToken(StandIn.BaseUrl, StandIn.ClientId, secret).GetAccessToken();
         }
 
         /// <summary>
@@ -36,7 +35,7 @@ namespace CodeProjectAPI.Tests
                     StandIn.Item("today in SQL", Today, tag: "SQL"),
                     StandIn.Item("yesterday in C#", Today.AddDays(-1)));
                 standIn.Start();
-                return Titles(await fetch(new CodeProjectApiWrapper(StandIn.BaseUrl, await ClientToken(ConfigurationManager.AppSettings["ClientSecretKey"]))));
+                return Titles(await fetch(new CodeProjectApiWrapper(StandIn.BaseUrl, await ClientToken(StandIn.ClientSecret))));
             }
         }
 
@@ -45,7 +44,7 @@ namespace CodeProjectAPI.Tests
         {
             using (new StandIn().Start())
             {
-                Assert.False(string.IsNullOrEmpty(await ClientToken(ConfigurationManager.AppSettings["ClientSecretKey"])));
+                Assert.False(string.IsNullOrEmpty(await ClientToken(StandIn.ClientSecret)));
                 Assert.Null(await ClientToken("wrong-secret"));
             }
         }

@@ -17,11 +17,13 @@ namespace CodeProjectAPI.Tests
     {
         public static readonly string BaseUrl = ConfigurationManager.AppSettings["BaseUrl"];
         public static readonly string MemberToken = ConfigurationManager.AppSettings["MyAPIAccessToken"];
+        public static readonly string ClientId = ConfigurationManager.AppSettings["ClientId"];
+        public static readonly string ClientSecret = ConfigurationManager.AppSettings["ClientSecretKey"];
 
         public readonly JObject Data = JObject.FromObject(new
         {
             pageSize = 2,
-            clients = new[] { new { clientId = ConfigurationManager.AppSettings["ClientId"], clientSecret = ConfigurationManager.AppSettings["ClientSecretKey"] } },
+            clients = new[] { new { clientId = ClientId, clientSecret = ClientSecret } },
             memberToken = MemberToken,
             articles = new object[0],
             questions = new object[0],
