@@ -63,14 +63,11 @@ namespace CodeProjectAPI.Library
 
                     createdDt = DateTime.Parse(item.createdDate);
                     // Same day-level filter for creation date, applied only after the
-                    // modified-date check passes. A MinValue createdDate turns it off.
+                    // modified-date check passes. A MinValue createdDate turns it off. Items are
+                    // not listed in creation order, so one from another day is skipped and never
+                    // ends the fetch.
                     if (((createdDt.Date != createdDate.Date) && (createdDate != DateTime.MinValue)))
-                    {
-                        if (createdDt.Date > createdDate.Date)
-                            continue;
-                        else if (createdDt.Date < createdDate.Date)
-                            return _allItems;
-                    }
+                        continue;
 
                     _allItems.Add(item);
                 }
@@ -121,23 +118,17 @@ namespace CodeProjectAPI.Library
 
                     createdDt = DateTime.Parse(item.createdDate);
                     if (((createdDt.Date != createdDate.Date) && (createdDate != DateTime.MinValue)))
-                    {
-                        if (createdDt.Date > createdDate.Date)
-                            continue;
-                        else if (createdDt.Date < createdDate.Date)
-                            return _allItems;
-                    }
+                        continue;
 
                     // The rating rules are checked in order. An exact match on minRating always
-                    // keeps the item. Otherwise, with no minRatingGreaterThanEqual, every item is
-                    // kept, even when minRating is set and does not match. For example, with
-                    // minRating 4 and no threshold, an item rated 3 is kept. With a threshold of
-                    // 4.5, it is dropped unless it is rated exactly 4.
+                    // keeps the item. With neither rule set, every item is kept. For example, with
+                    // minRating 4 and no threshold, only items rated exactly 4 are kept. With a
+                    // threshold of 4.5 as well, an item rated 4 or at least 4.5 is kept.
                     if (minRating.HasValue && item.rating == minRating.GetValueOrDefault())
                         _allItems.Add(item);
-                    else if (!minRatingGreaterThanEqual.HasValue)
+                    else if (!minRating.HasValue && !minRatingGreaterThanEqual.HasValue)
                         _allItems.Add(item);
-                    else if (item.rating >= minRatingGreaterThanEqual.GetValueOrDefault())
+                    else if (minRatingGreaterThanEqual.HasValue && item.rating >= minRatingGreaterThanEqual.GetValueOrDefault())
                         _allItems.Add(item);
                 }
                 if (pageCount > _codeProjectRoot.pagination.totalPages)
@@ -182,12 +173,7 @@ namespace CodeProjectAPI.Library
 
                     createdDt = DateTime.Parse(item.createdDate);
                     if (((createdDt.Date != createdDate.Date) && (createdDate != DateTime.MinValue)))
-                    {
-                        if (createdDt.Date > createdDate.Date)
-                            continue;
-                        else if (createdDt.Date < createdDate.Date)
-                            return _allItems;
-                    }
+                        continue;
 
                     _allItems.Add(item);
                 }

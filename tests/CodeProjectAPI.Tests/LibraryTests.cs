@@ -138,22 +138,28 @@ namespace CodeProjectAPI.Tests
         }
 
         [Fact]
-        public async Task DayFilters_SkipNewerItems_EndAtAnOlderOne_AndMinValueKeepsAll()
+        public async Task DayFilters_SkipOtherCreatedDays_EndAtAnOlderModifiedOne_AndMinValueKeepsAll()
         {
             using (var standIn = new StandIn())
             {
-                // newest first by modifiedDate; the third item would match the created day, but
-                // the second, created earlier, ends the fetch before it
-                standIn.Data["questions"] = new JArray(
+                // newest first by modifiedDate, two to a page; the second item, created earlier,
+                // is skipped, and the fourth, on page 2, still matches the created day
+                var list = new JArray(
                     StandIn.Item("created tomorrow", Today.AddDays(1)),
                     StandIn.Item("created today", Today, Today.AddHours(-1)),
                     StandIn.Item("created yesterday", Today.AddDays(-1), Today.AddHours(-2)),
                     StandIn.Item("created today, modified earlier", Today, Today.AddHours(-3)),
                     StandIn.Item("created last week", Today.AddDays(-7)));
+                standIn.Data["questions"] = list;
+                standIn.Data["articles"] = list;
+                standIn.Data["forums"]["1"] = list;
                 standIn.Start();
                 var api = new CodeProjectApiWrapper(StandIn.BaseUrl, StandIn.MemberToken);
+                var createdToday = new[] { "created today", "created today, modified earlier" };
 
-                Assert.Equal(new[] { "created today" }, Titles(await api.GetCodeProjectQuestions("", QuestionListMode.RecentQuestions, Today, DateTime.MinValue)));
+                Assert.Equal(createdToday, Titles(await api.GetCodeProjectQuestions("", QuestionListMode.RecentQuestions, Today, DateTime.MinValue)));
+                Assert.Equal(createdToday, Titles(await api.GetCodeProjectArticles("", Today, DateTime.MinValue)));
+                Assert.Equal(createdToday, Titles(await api.GetCodeProjectForumMessages(1, ForumDisplayMode.LimitedToDayOnly, Today, DateTime.MinValue)));
                 Assert.Equal(new[] { "created today", "created yesterday", "created today, modified earlier" }, Titles(await api.GetCodeProjectQuestions("", QuestionListMode.RecentQuestions, DateTime.MinValue, Today)));
                 Assert.Equal(5, (await api.GetCodeProjectQuestions("", QuestionListMode.RecentQuestions, DateTime.MinValue, DateTime.MinValue)).Count);
             }
@@ -168,7 +174,7 @@ namespace CodeProjectAPI.Tests
                 standIn.Start();
                 var api = new CodeProjectApiWrapper(StandIn.BaseUrl, StandIn.MemberToken);
 
-                Assert.Equal(3, (await api.GetCodeProjectArticles("", DateTime.MinValue, DateTime.MinValue, 4)).Count);
+                Assert.Equal(new[] { "rated 4" }, Titles(await api.GetCodeProjectArticles("", DateTime.MinValue, DateTime.MinValue, 4)));
                 Assert.Equal(new[] { "rated 4.8", "rated 4" }, Titles(await api.GetCodeProjectArticles("", DateTime.MinValue, DateTime.MinValue, 4, 4.5)));
                 Assert.Equal(new[] { "rated 4.8" }, Titles(await api.GetCodeProjectArticles("", DateTime.MinValue, DateTime.MinValue, null, 4.5)));
             }
