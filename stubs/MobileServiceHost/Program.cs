@@ -1,4 +1,4 @@
-// Does the Azure host's part for the service (003_CodeProjectAPIService), and no more: it starts
+// Does the Azure host's part for the service (CodeProjectAPIService), and no more: it starts
 // the web app as ASP.NET does, through WebApiApplication.Application_Start, then runs each
 // scheduled job named on the command line, in that order, with the Services that the host
 // hands a job. Start: MobileServiceHost.exe SampleJob CodeProjectMyArticlesJob ...
